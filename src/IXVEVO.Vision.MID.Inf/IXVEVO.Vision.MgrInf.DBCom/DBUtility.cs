@@ -269,7 +269,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                         }
                     }
 
-                    condition += key + dbOperator + "@" + key + " AND ";
+                    condition += key + " " + dbOperator + " @" + key + " AND ";
                     if (fieldValue != null && fieldValue.ToString().Trim().Length > 0)
                         parmDist.Add("@" + key, Convert.ChangeType(fieldValue, dataColumn.DataType));
                     else
