@@ -59,6 +59,12 @@ namespace IXVEVO.Vision.MgrInf.DBCom
             return command;
         }
 
+        /// <summary>
+        /// @function: RetrieveData from DB into a DataSet
+        /// @func class: DataBaseProvider
+        /// @return DataSet, null on a database error
+        /// @version 1.0.0.1
+        /// </summary>
         public DataSet RetrieveData(string selectQuery, Dictionary<string, object> parameterDict, bool isStoredProcedure)
         {
             DataSet dataSet = new DataSet();
@@ -79,6 +85,12 @@ namespace IXVEVO.Vision.MgrInf.DBCom
             return dataSet;
         }
 
+        /// <summary>
+        /// @function: GetSingleValueData, the first value of the result
+        /// @func class: DataBaseProvider
+        /// @return Data value, null on a database error
+        /// @version 1.0.0.1
+        /// </summary>
         public object GetSingleValueData(string queryWithParameter, Dictionary<string, object> parameterDict, bool isStoredProcedure)
         {
             object value = null;
@@ -97,6 +109,12 @@ namespace IXVEVO.Vision.MgrInf.DBCom
             return value;
         }
 
+        /// <summary>
+        /// @function: GetTableColumns from database specified table
+        /// @func class: DataBaseProvider
+        /// @return DataColumns list
+        /// @version 1.0.0.1
+        /// </summary>
         public List<DataColumn> GetTableColumns(string tableName)
         {
             List<DataColumn> dataColumns = new List<DataColumn>();
@@ -112,16 +130,34 @@ namespace IXVEVO.Vision.MgrInf.DBCom
             return dataColumns;
         }
 
+        /// <summary>
+        /// @function: Insert data to DB
+        /// @func class: DataBaseProvider
+        /// @return bool
+        /// @version 1.0.0.1
+        /// </summary>
         public bool InsertData(string insertQuery, Dictionary<string, object> parameterDict, bool isStoredProcedure)
         {
             return ExecuteData(insertQuery, parameterDict, isStoredProcedure);
         }
 
+        /// <summary>
+        /// @function: Update data in DB
+        /// @func class: DataBaseProvider
+        /// @return bool
+        /// @version 1.0.0.1
+        /// </summary>
         public bool UpdateData(string updateQuery, Dictionary<string, object> parameterDict, bool isStoredProcedure)
         {
             return ExecuteData(updateQuery, parameterDict, isStoredProcedure);
         }
 
+        /// <summary>
+        /// @function: Delete data in DB
+        /// @func class: DataBaseProvider
+        /// @return bool
+        /// @version 1.0.0.1
+        /// </summary>
         public bool DeleteData(string deleteQuery, Dictionary<string, object> parameterDict, bool isStoredProcedure)
         {
             return ExecuteData(deleteQuery, parameterDict, isStoredProcedure);
