@@ -27,18 +27,21 @@ namespace IXVEVO.Vision.MgrInf.DBCom.Tests
 
         static Entity entity = null;
 
-        public DBUtilityTests()
+        // The table, its procedure and its EntityList row are made once; the rows are reset for each test
+        static DBUtilityTests()
         {
-            DBUtility.SetDBProvider(provider);
             provider.InsertData("Create Table If Not Exists TestItem (ItemID INT AUTO_INCREMENT PRIMARY KEY, ItemName VARCHAR(50), Amount INT)", null, false);
             provider.InsertData("Create Or Replace Procedure AddTestItem(IN pName VARCHAR(50), IN pAmount INT) Insert Into TestItem (ItemName, Amount) Values (pName, pAmount)", null, false);
             provider.InsertData("Insert Into EntityList (EntityName, TableName, IsTable) Select 'TestItem', 'TestItem', TRUE From DUAL Where Not Exists (Select 1 From EntityList Where EntityName = 'TestItem')", null, false);
-            provider.DeleteData("Delete From TestItem", null, false);
-            foreach (object[] values in new object[][] { new object[] { "camera", 1 }, new object[] { "lens", 5 }, new object[] { "cable", 10 } })
-            {
-                provider.InsertData("Insert Into TestItem (ItemName, Amount) Values (@ItemName, @Amount)", new Dictionary<string, object> { { "@ItemName", values[0] }, { "@Amount", values[1] } }, false);
-            }
+            DBUtility.SetDBProvider(provider);
             entity = DBUtility.GetEntityFromName("TestItem");
+        }
+
+        public DBUtilityTests()
+        {
+            DBUtility.SetDBProvider(provider);
+            provider.DeleteData("Delete From TestItem", null, false);
+            provider.InsertData("Insert Into TestItem (ItemName, Amount) Values ('camera', 1), ('lens', 5), ('cable', 10)", null, false);
         }
 
         static List<string> Names(List<DataRow> rows)
