@@ -20,6 +20,16 @@ namespace IXVEVO.Vision.MgrInf.DBCom.Tests
         public int Amount { get; set; }
     }
 
+    public enum Quantity { One = 1, Five = 5, Ten = 10 }
+
+    // A nullable and an enum property, filled from INT columns
+    public class Stock
+    {
+        public int? ItemID { get; set; }
+
+        public Quantity Amount { get; set; }
+    }
+
     // Every test goes through DataBaseProvider on the MariaDB database that .ci/run starts
     public class DBUtilityTests
     {
@@ -107,6 +117,11 @@ namespace IXVEVO.Vision.MgrInf.DBCom.Tests
             Assert.Equal(new[] { "cable", "camera" }, Search("Amount", "<>5"));
             Assert.Equal(new[] { "cable", "camera" }, Search("ItemName", "LIKE%ca%"));
             Assert.Equal(new[] { "lens" }, Search("ItemName", "NOT LIKE%ca%"));
+            Assert.Equal(new[] { "cable", "camera" }, Search("ItemName", "LIKE %ca%"));
+            Assert.Equal(new[] { "cable", "camera" }, Search("Amount", "IN (1, 10)"));
+            Assert.Equal(new[] { "cable" }, Search("ItemName", "CONTAINS ab"));
+            provider.InsertData("Insert Into TestItem (ItemName, Amount) Values ('inlet', 2)", null, false);
+            Assert.Equal(new[] { "inlet" }, Search("ItemName", "inlet"));
         }
 
         [Fact]
@@ -122,6 +137,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom.Tests
             List<Item> items = DBUtility.GetDataFromDB<Item>("Select * From TestItem Where ItemName = @ItemName", new Dictionary<string, object> { { "@ItemName", "cable" } }, false);
             Assert.Equal(10, Assert.Single(items).Amount);
             Assert.True(items[0].ItemID > 0);
+            Assert.Equal(Quantity.Ten, Assert.Single(DBUtility.GetDataFromDB<Stock>("Select * From TestItem Where ItemName = 'cable'", null, false)).Amount);
         }
 
         [Fact]
@@ -129,6 +145,8 @@ namespace IXVEVO.Vision.MgrInf.DBCom.Tests
         {
             List<Item> items = DBUtility.GetInstanceDataFromDataRow<Item>(DBUtility.GetEntityDataFromDB(entity, null, false));
             Assert.Equal(new[] { "cable:10", "camera:1", "lens:5" }, items.Select(i => i.ItemName + ":" + i.Amount).OrderBy(s => s));
+            List<Stock> stocks = DBUtility.GetInstanceDataFromDataRow<Stock>(DBUtility.GetEntityDataFromDB(entity, null, false));
+            Assert.Equal(new[] { Quantity.One, Quantity.Five, Quantity.Ten }, stocks.Where(s => s.ItemID > 0).Select(s => s.Amount).OrderBy(a => a));
         }
 
         [Fact]
@@ -157,6 +175,14 @@ namespace IXVEVO.Vision.MgrInf.DBCom.Tests
             Assert.Equal(918014, DBUtility.ResultItem.Code);
             Assert.False(DBUtility.SaveEntityDataToDB(entity, rows, new List<string> { "ItemID" }, "upsert", false));
             Assert.Equal(918010, DBUtility.ResultItem.Code);
+
+            // The search column must be among the row's columns, else the update has no Where
+            DataTable table = new DataTable();
+            table.Columns.Add("Amount", typeof(int));
+            table.Rows.Add(9);
+            Assert.False(DBUtility.SaveEntityDataToDB(entity, new List<DataRow> { table.Rows[0] }, new List<string> { "ItemID" }, "update", false));
+            Assert.Equal(918014, DBUtility.ResultItem.Code);
+            Assert.Equal(new[] { "cable", "lens" }, Search("Amount", ">=5"));
         }
 
         [Fact]

@@ -260,13 +260,33 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                     {
                         for (int i = 0; i < dbOperators.Length; i++)
                         {
-                            if (fieldValue.ToString().ToUpper().StartsWith(dbOperators[i]))
+                            // A word operator (IN, LIKE ...) must be followed by a character that is no letter
+                            if (fieldValue.ToString().ToUpper().StartsWith(dbOperators[i])
+                                && (!char.IsLetter(dbOperators[i][0]) || (fieldValue.ToString().Length > dbOperators[i].Length && !char.IsLetter(fieldValue.ToString()[dbOperators[i].Length]))))
                             {
                                 dbOperator = dbOperators[i];
-                                fieldValue = fieldValue.ToString().Substring(dbOperator.Length);
+                                fieldValue = fieldValue.ToString().Substring(dbOperator.Length).TrimStart();
                                 break;
                             }
                         }
+                    }
+
+                    if (dbOperator == "IN")
+                    {
+                        string[] inValues = fieldValue.ToString().Trim().TrimStart('(').TrimEnd(')').Split(',');
+                        string inParameters = "";
+                        for (int i = 0; i < inValues.Length; i++)
+                        {
+                            inParameters = inParameters + "@" + key + "_" + i + ",";
+                            parmDist.Add("@" + key + "_" + i, Convert.ChangeType(inValues[i].Trim(), dataColumn.DataType));
+                        }
+                        condition += key + " IN (" + inParameters.TrimEnd(',') + ") AND ";
+                        continue;
+                    }
+                    if (dbOperator == "CONTAINS")
+                    {
+                        dbOperator = "LIKE";
+                        fieldValue = "%" + fieldValue + "%";
                     }
 
                     condition += key + " " + dbOperator + " @" + key + " AND ";
@@ -349,7 +369,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                     {
                         if (columnList.Contains(propertyInfo.Name))
                         {
-                            var type = propertyInfo.PropertyType;
+                            var type = Nullable.GetUnderlyingType(propertyInfo.PropertyType) ?? propertyInfo.PropertyType;
                             if (type == dRow[propertyInfo.Name].GetType())
                             {
                                 propertyInfo.SetValue(item, dRow[propertyInfo.Name]);
@@ -358,7 +378,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                             {
                                 if (dRow[propertyInfo.Name] != null && dRow[propertyInfo.Name].ToString().Length > 0)
                                 {
-                                    propertyInfo.SetValue(item, Convert.ChangeType(dRow[propertyInfo.Name], type));
+                                    propertyInfo.SetValue(item, type.IsEnum ? Enum.Parse(type, dRow[propertyInfo.Name].ToString()) : Convert.ChangeType(dRow[propertyInfo.Name], type));
                                 }
                             }
                         }
@@ -443,7 +463,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                     }
                     foreach (string col in searchColumns)
                     {
-                        if (!columnList.Contains(col))
+                        if (!columnList.Contains(col) || !savedDataRows[0].Table.Columns.Contains(col))
                         {
                             ResultItem = logger.Error(900000 + RtnCIMDBCmn.Code + 14, "Couldn't get data from Database due to invalid data column " + col, 0);
                             issue = true;
@@ -634,7 +654,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                 {
                     if (dataTable.Columns.Contains(propertyInfo.Name))
                     {
-                        var type = propertyInfo.PropertyType;
+                        var type = Nullable.GetUnderlyingType(propertyInfo.PropertyType) ?? propertyInfo.PropertyType;
 
                         if (type == dataRow[propertyInfo.Name].GetType())
                         {
@@ -644,7 +664,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                         {
                             if (dataRow[propertyInfo.Name] != null && dataRow[propertyInfo.Name].ToString().Length > 0)
                             {
-                                propertyInfo.SetValue(item, Convert.ChangeType(dataRow[propertyInfo.Name], type));
+                                propertyInfo.SetValue(item, type.IsEnum ? Enum.Parse(type, dataRow[propertyInfo.Name].ToString()) : Convert.ChangeType(dataRow[propertyInfo.Name], type));
                             }
                         }
                     }
