@@ -45,9 +45,9 @@ namespace IXVEVO.Vision.MgrInf.DBCom
             List<Entity> entityList = new List<Entity>();
             // Get the entity list
             string query = "Select * from EntityList Where EntityID > @EntityID";
-            Dictionary<string, object> parmDist = new Dictionary<string, object>();
-            parmDist.Add("@EntityID", 0);
-            entityList = GetDataFromDB<Entity>(query, parmDist, false);
+            Dictionary<string, object> parmDict = new Dictionary<string, object>();
+            parmDict.Add("@EntityID", 0);
+            entityList = GetDataFromDB<Entity>(query, parmDict, false);
 
             return entityList;
         }
@@ -131,10 +131,10 @@ namespace IXVEVO.Vision.MgrInf.DBCom
         /// Get Data Rows from DB
         /// </summary>
         /// <param name="query"></param>
-        /// <param name="parameterDist"></param>
+        /// <param name="parameterDict"></param>
         /// <param name="isStoredProcedure"></param>
         /// <returns></returns>
-        public static List<DataRow> GetDataRowsFromDB(string query, Dictionary<string, object> parameterDist, bool isStoredProcedure)
+        public static List<DataRow> GetDataRowsFromDB(string query, Dictionary<string, object> parameterDict, bool isStoredProcedure)
         {
             List<DataRow> drList = new List<DataRow>();
 
@@ -144,7 +144,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                 return drList;
             }
             // Get data
-            DataSet datSet = _dbProvider.RetrieveData(query, parameterDist, isStoredProcedure);
+            DataSet datSet = _dbProvider.RetrieveData(query, parameterDict, isStoredProcedure);
             if (datSet == null || datSet.Tables == null || datSet.Tables.Count == 0)
             {
                 return drList;
@@ -188,10 +188,10 @@ namespace IXVEVO.Vision.MgrInf.DBCom
         /// Get Data row list from database
         /// </summary>
         /// <param name="entityName"></param>
-        /// <param name="parmDist"></param>
+        /// <param name="parmDict"></param>
         /// <param name="isStoredProcedure"></param>
         /// <returns></returns>
-        private static List<DataRow> GetDataRowListFromDB(string entityName, Dictionary<string, object> parmDist, bool isStoredProcedure)
+        private static List<DataRow> GetDataRowListFromDB(string entityName, Dictionary<string, object> parmDict, bool isStoredProcedure)
         {
             List<DataRow> dataRows = null;
             Entity entity = null;
@@ -203,7 +203,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                 return dataRows;
             }
             
-            dataRows = GetEntityDataFromDB(entity, parmDist, isStoredProcedure);
+            dataRows = GetEntityDataFromDB(entity, parmDict, isStoredProcedure);
             return dataRows;
         }
         
@@ -224,7 +224,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
             object fieldValue = "";
 
             List<DataRow> dataRows = new List<DataRow>();
-            Dictionary<string, object> parmDist = new Dictionary<string, object>();
+            Dictionary<string, object> parmDict = new Dictionary<string, object>();
             if (_dbProvider == null)
             {
                 ResultItem = logger.Error(900000 + RtnCIMDBCmn.Code + 7, "Couldn't get entity data from Database. Please set Database Provider first", 0);
@@ -278,7 +278,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                         for (int i = 0; i < inValues.Length; i++)
                         {
                             inParameters = inParameters + "@" + key + "_" + i + ",";
-                            parmDist.Add("@" + key + "_" + i, Convert.ChangeType(inValues[i].Trim(), dataColumn.DataType));
+                            parmDict.Add("@" + key + "_" + i, Convert.ChangeType(inValues[i].Trim(), dataColumn.DataType));
                         }
                         condition += key + " IN (" + inParameters.TrimEnd(',') + ") AND ";
                         continue;
@@ -291,24 +291,24 @@ namespace IXVEVO.Vision.MgrInf.DBCom
 
                     condition += key + " " + dbOperator + " @" + key + " AND ";
                     if (fieldValue != null && fieldValue.ToString().Trim().Length > 0)
-                        parmDist.Add("@" + key, Convert.ChangeType(fieldValue, dataColumn.DataType));
+                        parmDict.Add("@" + key, Convert.ChangeType(fieldValue, dataColumn.DataType));
                     else
-                        parmDist.Add("@" + key, fieldValue);
+                        parmDict.Add("@" + key, fieldValue);
                 }
             }
             condition = (condition.Length > 5) ? " Where " + condition.Substring(0, condition.Length - 5) : "";
             query = "Select * From " + dbObjectName + condition;
 
-            datSet = _dbProvider.RetrieveData(query, parmDist, isStoredProcedure);
+            datSet = _dbProvider.RetrieveData(query, parmDict, isStoredProcedure);
             if (datSet == null || datSet.Tables == null || datSet.Tables.Count == 0 || datSet.Tables[0] == null)
             {
                 condition = "";
-                if (parmDist != null && parmDist.Count > 0)
+                if (parmDict != null && parmDict.Count > 0)
                 {
-                    foreach (string key in parmDist.Keys)
+                    foreach (string key in parmDict.Keys)
                     {
 
-                        condition = condition + key + "=" + (parmDist[key] != null ? parmDist[key] : "") + ",";
+                        condition = condition + key + "=" + (parmDict[key] != null ? parmDict[key] : "") + ",";
                     }
                 }
 
@@ -331,7 +331,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
         /// @para2: search data 
         /// @return List<T>
         /// </summary>
-        public static List<T> GetDataFromDB<T>(string query, Dictionary<string, object> parameterDist, bool isStoredProcedure)
+        public static List<T> GetDataFromDB<T>(string query, Dictionary<string, object> parameterDict, bool isStoredProcedure)
         {
             List<T> dataList = new List<T>();
             if (_dbProvider == null)
@@ -340,7 +340,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
                 return dataList;
             }
 
-            DataSet datSet = _dbProvider.RetrieveData(query, parameterDist, isStoredProcedure);
+            DataSet datSet = _dbProvider.RetrieveData(query, parameterDict, isStoredProcedure);
             if (datSet == null || datSet.Tables == null || datSet.Tables.Count == 0 || datSet.Tables[0].Rows == null || datSet.Tables[0].Rows.Count == 0)
             {
                 ResultItem = logger.Error(900000 + RtnCIMDBCmn.Code + 2, "Couldn't get data from Database due to empty Tables", 0);
