@@ -6,7 +6,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
     /// @CODE: CT46B 
     /// @FUNCTION: get the DB connection string
     /// @CLASS: DBConnection
-    /// @DATETIME: Nov-024-2011
+    /// @DATETIME: Nov-24-2011
     /// </summary>
     public static class DBConnection
     {

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Common;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using IXVEVO.Vision.Utils.MgrCnfg;
 using IXVEVO.Vision.Utils.Logging;
 
 namespace IXVEVO.Vision.MgrInf.DBCom
@@ -194,8 +192,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
         private static List<DataRow> GetDataRowListFromDB(string entityName, Dictionary<string, object> parmDict, bool isStoredProcedure)
         {
             List<DataRow> dataRows = null;
-            Entity entity = null;
-            entity = GetEntityFromName(entityName);
+            Entity entity = GetEntityFromName(entityName);
 
             if (entity == null)
             {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Data.Common;
 using System.Data;
 
 namespace IXVEVO.Vision.MgrInf.DBCom
